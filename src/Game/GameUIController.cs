@@ -1,3 +1,4 @@
+using Scripts.Ads;
 using Scripts.Audio;
 using Scripts.Data;
 using Scripts.Shops;
@@ -134,6 +135,7 @@ namespace Scripts.Game {
             AnswerButton.ItemPurchaser = itemPurchaser;
             // This price must match the 50 charged in AnswerButton.
             AnswerButton.PriceText.text = 50.ToString();
+            AdButton.onClick.AddListener(AdManager.Instance.ShowRewardedVideo);
 
             UpdateHUD();
         }
