@@ -119,7 +119,9 @@ namespace Scripts.Game
 
         public void OnKeyPurchased()
         {
-            GetCurrentRoom().OpenDoor();
+            // The key completes the room as a solved code does; the popup's Next opens the door.
+            OnCodeAccepted();
+            OnRoomCompleted();
         }
 
         public void OnAnswerPurchased()
