@@ -14,7 +14,7 @@ namespace StandIn
 {
     public static class Engine
     {
-        public const int FramesPerSecond = 60;
+        const int FramesPerSecond = 60;
         internal static readonly List<Transform> roots = new List<Transform>();
         internal static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();

@@ -8,7 +8,8 @@ namespace I2.Loc
 {
     public static class LocalizationManager
     {
-        public static string CurrentLanguage = "English";
+        // English is the default language; nothing switches it.
+        const string CurrentLanguage = "English";
 
         public static string GetTermTranslation(string term) {
             var rows = Resources.Load<TextAsset>("I2Terms").text.Split('\n').Select(line => line.TrimEnd('\r').Split(',')).ToList();
