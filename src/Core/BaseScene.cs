@@ -16,11 +16,11 @@ namespace Scripts.Core {
         protected AdManager adManager;
         protected Model model;
         protected bool isIpad;
-        private CanvasScaler canvas;
+        private CanvasScaler canvasScaler;
 
         protected virtual void Awake() {
             // A CanvasScaler is needed on this object, since AdjustCanvasIfNeeded writes to it.
-            canvas = GetComponent<CanvasScaler>();
+            canvasScaler = GetComponent<CanvasScaler>();
             // Any screen wider than 1500 pixels counts as a tablet. This runs in Awake so the
             // canvas is resized before the first frame.
             isIpad = Screen.width > 1500;
@@ -105,7 +105,7 @@ namespace Scripts.Core {
 
         private void AdjustCanvasIfNeeded() {
             if (isIpad) {
-                canvas.referenceResolution = new Vector2(1400, canvas.referenceResolution.y);
+                canvasScaler.referenceResolution = new Vector2(1400, canvasScaler.referenceResolution.y);
             }            
         }
 
