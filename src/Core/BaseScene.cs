@@ -79,7 +79,7 @@ namespace Scripts.Core {
             if (shouldUseTransition) {
                 audioManager.Play(Sounds.Transition);
                 // The scene loads only after the forward transition finishes.
-                transition.Forward((() => LoadScene(sceneName)));    
+                transition.Forward(() => LoadScene(sceneName));    
             } else {
                 LoadScene(sceneName);    
             }
